@@ -410,9 +410,9 @@ namespace SignalAuditor
 
         int TB2INT(RadTextBox TB)
         {
-            int X = 100;
-            // TryParse sets X to 0 on failure, so text that is not an integer gives 0, not 100.
-            int.TryParse(TB.Text, out X);
+            int X;
+            // Text that is not an integer gives 100.
+            if (!int.TryParse(TB.Text, out X)) X = 100;
             return X;
         }
 

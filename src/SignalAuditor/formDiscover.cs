@@ -80,17 +80,18 @@ namespace SignalAuditor
 
         
         /// <summary>
-        /// Reads the Downloads folder from the per-user shell-folders registry key. GetValue
-        /// returns null when the key is absent, and ToString would then throw.
+        /// Reads the Downloads folder from the per-user shell-folders registry key, or takes the
+        /// Downloads folder in the user's home when the key or value is absent.
         /// </summary>
         string getDownloadFolderPath()
         {
-            return
+            object P =
                 Microsoft.Win32.Registry.GetValue(
                     @"HKEY_CURRENT_USER\Software\Microsoft\Windows\CurrentVersion\Explorer\Shell Folders",
                     "{374DE290-123F-4565-9164-39C4925E467B}",
-                    String.Empty
-                ).ToString();
+                    null
+                );
+            return P != null ? P.ToString() : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Downloads");
         }
 
         /// <summary>
@@ -184,12 +185,16 @@ namespace SignalAuditor
             });
             TH.IsBackground = true;
             TH.Start();
+            // The scan below stops once the progress window is closed, so it waits until the
+            // window is shown.
+            while (!Waiting.Visible) System.Threading.Thread.Sleep(10);
 
             List<Telerik.WinControls.UI.GridViewDataRowInfo> LIST = new List<Telerik.WinControls.UI.GridViewDataRowInfo>();
             grid2.Rows.Clear();
             // The row added here is hidden, and the built rows are added later in one batch.
             grid2.Rows.AddNew().IsVisible = false;
             System.Collections.Generic.Dictionary<int, long> SignalUpdatedList = new System.Collections.Generic.Dictionary<int, long>();
+            System.Collections.Generic.Dictionary<int, Telerik.WinControls.UI.GridViewDataRowInfo> SignalRows = new System.Collections.Generic.Dictionary<int, Telerik.WinControls.UI.GridViewDataRowInfo>();
             ChartCapture CP = new ChartCapture(this, new System.Drawing.Size(200, 50));
             int c = 0;
             foreach (string FN in FilesToParse)
@@ -206,8 +211,8 @@ namespace SignalAuditor
                     {
                         FileInfo F = new FileInfo(FN);
                         // With several files for one signal, a file is added only if it is larger
-                        // than the last one added for that signal. A larger file found later adds
-                        // a second row rather than replacing the first.
+                        // than the last one added for that signal, and its row replaces the
+                        // earlier one.
                         if (SignalUpdatedList.ContainsKey(Index) == false || SignalUpdatedList[Index] < F.Length)
                         {
                             // Web details may be missing; the web-sourced cells then stay empty.
@@ -259,6 +264,8 @@ namespace SignalAuditor
                                 // shows.
                                 row.Height = BM.Height;
                                 row.Cells["Filename"].Value = H.Filename;
+                                if (SignalRows.ContainsKey(Index)) LIST.Remove(SignalRows[Index]);
+                                SignalRows[Index] = row;
                                 LIST.Add(row);
                                 if (SignalUpdatedList.ContainsKey(Index))
                                     SignalUpdatedList[Index] = F.Length;
@@ -287,6 +294,8 @@ namespace SignalAuditor
                 mn.Checked = ColVisible;
                 col.IsVisible = ColVisible;
             }
+            // The progress window is closed on its own thread first, or it would outlive the thread.
+            Waiting.Invoke((MethodInvoker)Waiting.Close);
             if (TH.IsAlive) TH.Abort();
             WindowState = FormWindowState.Normal;
             // Toggling TopMost on and then back to the saved value brings the form to the front

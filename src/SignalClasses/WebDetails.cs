@@ -42,9 +42,8 @@ namespace SignalClasses {
 				using (WebDownload clientdata = new WebDownload(15000)) {
 					clientdata.Headers["User-Agent"] = "Mozilla/4.0 (Compatible; Windows NT 5.1; MSIE 6.0) (compatible; MSIE 6.0; Windows NT 5.1; .NET CLR 1.1.4322; .NET CLR 2.0.50727)";
 
-					// ASCII decoding turns every non-ASCII byte into '?', which shows up in names
-					// and authors.
-					string htmlcode = System.Text.Encoding.ASCII.GetString(clientdata.DownloadData(string.Format("https://www.mql5.com/en/signals/{0}",SignalIndex)));
+					// Pages are UTF-8, so names and authors keep their non-ASCII letters.
+					string htmlcode = System.Text.Encoding.UTF8.GetString(clientdata.DownloadData(string.Format(System.Configuration.ConfigurationManager.AppSettings["SignalPageUrl"] ?? "https://www.mql5.com/en/signals/{0}",SignalIndex)));
 					// Joins CRLF-split lines so a label and its value span can match in one
 					// pattern.
 					string flatcode = Regex.Replace(htmlcode, "\r\n", "");

@@ -21,15 +21,22 @@ namespace ValreRa
         }
         public Int32 StartCheck()
         {
+            // The dialog goes to the caller's UI thread where it has one: under Mono, GDI+ text
+            // drawn on two threads at once breaks.
+            SynchronizationContext UI = SynchronizationContext.Current;
             new Thread(() =>
             {
-                string FullURL = String.Format("https://licensing.example/registration/auth.php?p=verify&cid={0}&product={1}&ver={2}", CID, ProductName, ProductVersion);
+                string FullURL = String.Format(System.Configuration.ConfigurationManager.AppSettings["LicenseUrl"] ?? "https://licensing.example/registration/auth.php?p=verify&cid={0}&product={1}&ver={2}", CID, ProductName, ProductVersion);
                 try
                 {
                     string response = Fetch(FullURL);
                     if (response.Equals("1")) return;
-                    Dlg Frm = new Dlg(ProductName, ProductURL,ProductVersion,CID);
-                    Frm.ShowDialog();
+                    SendOrPostCallback ShowDlg = delegate
+                    {
+                        Dlg Frm = new Dlg(ProductName, ProductURL,ProductVersion,CID);
+                        Frm.ShowDialog();
+                    };
+                    if (UI != null) UI.Send(ShowDlg, null); else ShowDlg(null);
                 } catch { }
             })
             {
