@@ -613,7 +613,7 @@ namespace SignalClasses
 
                 if (Selection.Type == TradeRangeType.TradeAmount)
                 {
-                    if (idx < (this.Count - Selection.TradeCount))
+                    if (idx <= (this.Count - Selection.TradeCount))
                     {
                         return true;
                     }
