@@ -324,7 +324,11 @@ namespace SignalAuditor
                         OnLoadRequest(row.Cells["Filename"].Value.ToString());
                 }
                 else
-                    Process.Start(string.Format("https://www.mql5.com/en/signals/{0}", row.Cells["SignalID"].Value));
+                {
+                    string URL = string.Format("https://www.mql5.com/en/signals/{0}", row.Cells["SignalID"].Value);
+                    // Mono cannot open an address itself, so there it goes to xdg-open, the desktop's opener.
+                    if (Type.GetType("Mono.Runtime") != null) Process.Start("xdg-open", URL); else Process.Start(URL);
+                }
             }
         }
 

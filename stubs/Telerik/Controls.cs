@@ -3,6 +3,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Globalization;
 using System.Windows.Forms;
 
 namespace Telerik.WinControls.Themes
@@ -64,6 +65,13 @@ namespace Telerik.WinControls.UI
 
     public class RadDateTimePicker : DateTimePicker, ISupportInitialize
     {
+        // The designer's text is a long date; text that is no date leaves the value as it is.
+        public override string Text
+        {
+            get => base.Text;
+            set { DateTime date; if (DateTime.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.None, out date)) Value = date; }
+        }
+
         public void BeginInit() { }
         public void EndInit() { }
     }

@@ -17,11 +17,20 @@ namespace SignalAuditor.Tests
     {
         public static string Data(string name) => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", name);
 
-        public static T Field<T>(object owner, string name) =>
-            (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
+        const BindingFlags Members = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly;
 
-        public static object Call(object owner, string name, params object[] args) =>
-            owner.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(owner, args);
+        static T Member<T>(object owner, Func<Type, T> find) where T : MemberInfo
+        {
+            for (Type type = owner.GetType(); ; type = type.BaseType)
+            {
+                T member = find(type);
+                if (member != null) return member;
+            }
+        }
+
+        public static T Field<T>(object owner, string name) => (T)Member(owner, t => t.GetField(name, Members)).GetValue(owner);
+
+        public static object Call(object owner, string name, params object[] args) => Member(owner, t => t.GetMethod(name, Members)).Invoke(owner, args);
 
         public static bool Pump(Func<bool> done, int ms = 30000)
         {
