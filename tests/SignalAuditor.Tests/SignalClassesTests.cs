@@ -83,9 +83,22 @@ namespace SignalAuditor.Tests
             H.TradeTypeSeries(types, TradeHistoryAxisType.Trades, null);
             Assert.Equal(new[] { Color.Green, Color.Red, Color.DarkSeaGreen, Color.Red, Color.Green }, types.Points.Select(p => p.Color));
 
-            Series byDate = new Series();
-            H.GrowthSeries(byDate, TradeHistoryAxisType.Date, null);
-            Assert.Equal(H.FindAll(t => t.TradeType == TradeInfoType.Trade).Select(t => t.DateEntry.Value.ToOADate()), byDate.Points.Select(p => p.XValue));
+            // By date, each trade is placed at its entry, and its commission and swap at its exit.
+            List<TradeInfo> trades = H.FindAll(t => t.TradeType == TradeInfoType.Trade);
+            foreach (Action<Series, TradeHistoryAxisType, TradeRangeSelection> build in new Action<Series, TradeHistoryAxisType, TradeRangeSelection>[] {
+                H.PLPointSeries, H.PLSeries, H.GrowthSeries, H.TradeTypeSeries, H.GrowthPointSeries, H.ComSwapGrowthSeries, H.DurationSeries, H.LotSizeSeries })
+            {
+                Series byDate = new Series();
+                build(byDate, TradeHistoryAxisType.Date, null);
+                Assert.Equal(trades.Select(t => t.DateEntry.Value.ToOADate()), byDate.Points.Select(p => p.XValue));
+                Assert.Equal(Y(build), byDate.Points.Select(p => Math.Round(p.YValues[0], 2)));
+            }
+            Series swaps = new Series();
+            H.ComSwapSeries(swaps, TradeHistoryAxisType.Date, null);
+            Assert.Equal(trades.Select(t => t.DateExit.Value.ToOADate()), swaps.Points.Select(p => p.XValue));
+            Series stops = new Series();
+            H.SLTPSeries(stops, TradeHistoryAxisType.Date, null);
+            Assert.Equal(trades.Where(t => t.Comment != "").Select(t => t.DateEntry.Value.ToOADate()), stops.Points.Select(p => p.XValue));
         }
 
         [Fact]
