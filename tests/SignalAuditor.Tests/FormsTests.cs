@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -112,6 +113,26 @@ namespace SignalAuditor.Tests
             Call(inner, "OnCellDoubleClick", new DataGridViewCellEventArgs(0, index));
             Assert.Equal(Data("222222.history.csv"), requested);
             form.Close();
+        }
+    }
+
+    public class ProgramTests
+    {
+        [Fact]
+        public void Program_starts_and_keeps_running()
+        {
+            ProcessStartInfo start = new ProcessStartInfo("mono", "SignalAuditor.exe \"" + Data("111111.history.csv") + "\"")
+            {
+                WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory,
+                UseShellExecute = false,
+                RedirectStandardError = true
+            };
+            using (Process program = Process.Start(start))
+            {
+                bool ended = program.WaitForExit(10000);
+                if (!ended) program.Kill();
+                Assert.False(ended, program.StandardError.ReadToEnd());
+            }
         }
     }
 
