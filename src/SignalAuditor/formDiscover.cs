@@ -179,7 +179,9 @@ namespace SignalAuditor
                 Waiting.Show();
                 while (true)
                 {
-                    Application.DoEvents();
+                    // GDI+ under Mono must not draw on two threads at once: the scan below takes
+                    // the same lock to draw its charts.
+                    lock (Waiting) Application.DoEvents();
                     System.Threading.Thread.Sleep(10);
                 }
             });
@@ -258,7 +260,8 @@ namespace SignalAuditor
                                 row.Cells["Avrg Loss USD"].Value = Math.Round(H.AvrgLoss,2);
 
                                 row.Cells["Updated"].Value = string.Format("{0:f1} Days ago", (DateTime.Now - F.LastWriteTime).TotalDays);
-                                Bitmap BM = CP.Screenshoot(FN);
+                                Bitmap BM;
+                                lock (Waiting) BM = CP.Screenshoot(FN);
                                 row.Cells["Growth"].Value = BM;
                                 // The row takes the chart bitmap's height so the whole image
                                 // shows.
@@ -276,6 +279,9 @@ namespace SignalAuditor
                     }
                 }
             }
+            // The progress window is closed on its own thread first, or it would outlive the thread.
+            Waiting.Invoke((MethodInvoker)Waiting.Close);
+            if (TH.IsAlive) TH.Abort();
             // Hiding the grid while the batch is added avoids redrawing it for every row.
             grid2.Visible = false;
             grid2.Rows.AddRange(LIST.ToArray());
@@ -294,9 +300,6 @@ namespace SignalAuditor
                 mn.Checked = ColVisible;
                 col.IsVisible = ColVisible;
             }
-            // The progress window is closed on its own thread first, or it would outlive the thread.
-            Waiting.Invoke((MethodInvoker)Waiting.Close);
-            if (TH.IsAlive) TH.Abort();
             WindowState = FormWindowState.Normal;
             // Toggling TopMost on and then back to the saved value brings the form to the front
             // after loading.
