@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text.RegularExpressions;
@@ -76,10 +77,17 @@ namespace SignalAuditor.Tests
             Dlg dlg = null;
             Assert.True(Pump(() => (dlg = Application.OpenForms.OfType<Dlg>().FirstOrDefault()) != null && dlg.Visible));
             string[] texts = (string[])dlg.Invoke((Func<string[]>)(() => dlg.Controls.Cast<Control>().Select(c => c.Text).ToArray()));
-            dlg.Invoke((MethodInvoker)dlg.Close);
             Assert.Contains("SignalAuditor 1.2.3", texts[0]);
             Assert.Equal("CID0123", texts[1]);
             Assert.Equal(Server + "/", texts[2]);
+
+            string log = Path.GetTempFileName();
+            Environment.SetEnvironmentVariable("XDG_OPEN_LOG", log);
+            LinkLabel link = dlg.Controls.OfType<LinkLabel>().Single();
+            dlg.Invoke((MethodInvoker)(() => Call(link, "OnLinkClicked", new LinkLabelLinkClickedEventArgs(link.Links[0]))));
+            dlg.Invoke((MethodInvoker)dlg.Close);
+            Assert.True(Pump(() => File.ReadAllText(log).Length > 0, 10000));
+            Assert.Equal(Server + "/", File.ReadAllText(log).Trim());
         }
     }
 }
