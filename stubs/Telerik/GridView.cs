@@ -12,14 +12,12 @@ namespace Telerik.WinControls.UI
 {
     public class GridViewCellEventArgs : EventArgs
     {
-        public GridViewCellEventArgs(int rowIndex, int columnIndex)
+        public GridViewCellEventArgs(int rowIndex)
         {
             RowIndex = rowIndex;
-            ColumnIndex = columnIndex;
         }
 
         public int RowIndex { get; }
-        public int ColumnIndex { get; }
     }
 
     public delegate void GridViewCellEventHandler(object sender, GridViewCellEventArgs e);
@@ -52,7 +50,7 @@ namespace Telerik.WinControls.UI
             {
                 if (CellDoubleClick != null)
                 {
-                    CellDoubleClick(this, new GridViewCellEventArgs(e.RowIndex < 0 ? -1 : Rows.IndexOf((GridViewRowInfo)Grid.Rows[e.RowIndex].Tag), e.ColumnIndex));
+                    CellDoubleClick(this, new GridViewCellEventArgs(e.RowIndex < 0 ? -1 : Rows.IndexOf((GridViewRowInfo)Grid.Rows[e.RowIndex].Tag)));
                 }
             };
         }
@@ -166,7 +164,6 @@ namespace Telerik.WinControls.UI
         }
 
         public GridViewDataColumn this[string name] => (GridViewDataColumn)Items.Find(c => c.Name == name);
-        public int Count => Items.Count;
 
         public void Add(string name)
         {
