@@ -92,21 +92,21 @@ namespace SignalAuditor
             Control currCtrl = control;
             Rectangle rect = new Rectangle(Point.Empty, currCtrl.Size);
 
-            // Adds each ancestor's location, which includes the top-level form's screen position,
-            // to get screen coordinates.
+            // Adds each ancestor's location, and for the top-level form the screen position of its
+            // client area, inside its title bar and borders, to get screen coordinates.
             do
             {
-                rect.Offset(currCtrl.Location);
+                rect.Offset(currCtrl.Parent == null ? currCtrl.PointToScreen(Point.Empty) : currCtrl.Location);
                 currCtrl = currCtrl.Parent;
             } while (currCtrl != null);
 
             // Create bitmap to graphics source of given size
             Bitmap bitmap = new Bitmap(rect.Width, rect.Height, PixelFormat.Format32bppArgb);
-            // The Graphics object is not disposed here.
             Graphics graph = Graphics.FromImage(bitmap);
 
             // Copy screen onto graphics by position and given rectangle region
             graph.CopyFromScreen(rect.Left, rect.Top, 0, 0, bitmap.Size, CopyPixelOperation.SourceCopy);
+            graph.Dispose();
 
             return bitmap;
         }

@@ -276,7 +276,8 @@ namespace SignalAuditor.Tests
         [Fact]
         public void takeComponentScreenShot_copies_a_shown_control()
         {
-            Form form = new Form { StartPosition = FormStartPosition.Manual, Location = new Point(50, 50) };
+            // A tool window's title bar and borders are drawn here, so the client area lies inside them.
+            Form form = new Form { StartPosition = FormStartPosition.Manual, Location = new Point(50, 50), FormBorderStyle = FormBorderStyle.FixedToolWindow };
             Panel panel = new Panel { BackColor = Color.Red, Location = new Point(10, 10), Size = new Size(60, 40) };
             form.Controls.Add(panel);
             form.Show();
@@ -284,6 +285,7 @@ namespace SignalAuditor.Tests
             Bitmap shot = ChartCapture.takeComponentScreenShot(panel);
             Assert.Equal(panel.Size, shot.Size);
             Assert.Equal(Color.Red.ToArgb(), shot.GetPixel(30, 20).ToArgb());
+            Assert.Equal(Color.Red.ToArgb(), shot.GetPixel(1, 1).ToArgb());
             form.Close();
         }
 
