@@ -76,7 +76,7 @@ namespace SignalClasses
             {
                 var avg = 0D;
                 var cnt = 0;
-                foreach (var T in this.FindAll(x => x.TradeType == TradeInfoType.Trade && x.PL >= 0))
+                foreach (var T in this.FindAll(x => x.TradeType == TradeInfoType.Trade && x.PL > 0))
                 {
                     cnt++;
                     avg += T.PL;
@@ -260,7 +260,7 @@ namespace SignalClasses
                     if (t.TradeType == TradeInfoType.Trade)
                     {
                         var dt = t.DateEntry.Value;
-                        var mon = dt.Month;
+                        var mon = dt.Year * 12 + dt.Month;
                         if (!Mitel.ContainsKey(mon))
                         {
                             Mitel.Add(mon, 1);
@@ -278,7 +278,7 @@ namespace SignalClasses
                 {
                     return 0;
                 }
-                return cnt/Mitel.Count;
+                return (double)cnt/Mitel.Count;
             }
         }
 
@@ -600,7 +600,7 @@ namespace SignalClasses
 
         private bool IsFiltered(ref int idx, TradeRangeSelection Selection, TradeInfo T)
         {
-            idx++;
+            if (T.TradeType == TradeInfoType.Trade) idx++;
             if (Selection != null)
             {
                 if (Selection.Type == TradeRangeType.DateRange)
@@ -613,7 +613,7 @@ namespace SignalClasses
 
                 if (Selection.Type == TradeRangeType.TradeAmount)
                 {
-                    if (idx <= (this.Count - Selection.TradeCount))
+                    if (idx <= (TradeCount - Selection.TradeCount))
                     {
                         return true;
                     }

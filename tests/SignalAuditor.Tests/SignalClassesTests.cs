@@ -40,7 +40,12 @@ namespace SignalAuditor.Tests
             Assert.Equal(3.993, H.MaxClosedDD, 3);
             Assert.Equal(302.4, H.MaxClosedDDUSD, 6);
             Assert.Equal(2, H.TradedMonths);
-            Assert.Equal(1, H.TradesPerMonth);
+            Assert.Equal(5.0 / 3, H.TradesPerMonth, 6);
+            // January of two years is two months.
+            TradeHistory years = new TradeHistory();
+            foreach (int year in new[] { 2014, 2014, 2015 })
+                years.Add(new TradeInfo { TradeType = TradeInfoType.Trade, DateEntry = new DateTime(year, 1, 3) });
+            Assert.Equal(1.5, years.TradesPerMonth, 6);
             Assert.Equal(18, H.AverageDuration, 6);
             Assert.Equal(new Dictionary<string, int> { { "GBPUSD", 2 }, { "EURUSD", 3 } }, H.Symbols);
             Assert.Equal(new DateTime(2014, 1, 3, 10, 0, 0), H.FirstTrade.DateEntry);
@@ -107,9 +112,9 @@ namespace SignalAuditor.Tests
             TradeRangeSelection range = new TradeRangeSelection { FromDate = new DateTime(2014, 2, 1), UntilDate = new DateTime(2014, 3, 1) };
             Assert.Equal(new[] { 30.0, 60 }, Y(H.PLSeries, range));
 
-            // The last four entries: two trades, a withdrawal and a trade.
+            // The last four trades; the withdrawal between them is not counted.
             TradeRangeSelection last = new TradeRangeSelection { Type = TradeRangeType.TradeAmount, TradeCount = 4 };
-            Assert.Equal(new[] { 30.0, 60, -200 }, Y(H.PLSeries, last));
+            Assert.Equal(new[] { -40.0, 30, 60, -200 }, Y(H.PLSeries, last));
 
             TradeRangeSelection eurBuys = new TradeRangeSelection { Symbols = new List<TradeRangeSymbol> { new TradeRangeSymbol { Symbol = "EURUSD", Buy = true } } };
             Assert.Equal(new[] { 50.0 }, Y(H.PLSeries, eurBuys));
