@@ -34,25 +34,30 @@ namespace SignalClasses
 
         public WebDetails Find(int SignalIndex, bool TryToCreate = false, bool CheckExpiration = true)
         {
-            if (ContainsKey(SignalIndex))
+            // Load, LoadAsync and LoadAll change the pool from other threads, so every use of it
+            // takes the pool's lock.
+            lock (this)
             {
-                if (CheckExpiration && (DateTime.UtcNow-this[SignalIndex].Updated > Expiration))
+                if (ContainsKey(SignalIndex))
                 {
-                    return null;
-                }
-
-                return this[SignalIndex];
-            }
-            else
-            {
-                if (TryToCreate)
-                {
-                    var WD = new WebDetailsRedis(RedisServer);
-                    var Success = WD.TryParse(SignalIndex);
-                    if (Success)
+                    if (CheckExpiration && (DateTime.UtcNow-this[SignalIndex].Updated > Expiration))
                     {
-                        Add(SignalIndex, WD);
-                        return WD;
+                        return null;
+                    }
+
+                    return this[SignalIndex];
+                }
+                else
+                {
+                    if (TryToCreate)
+                    {
+                        var WD = new WebDetailsRedis(RedisServer);
+                        var Success = WD.TryParse(SignalIndex);
+                        if (Success)
+                        {
+                            Add(SignalIndex, WD);
+                            return WD;
+                        }
                     }
                 }
             }
@@ -73,16 +78,19 @@ namespace SignalClasses
                     try
                     {
                         var D = JSON.Instance.ToObject(S);
-                        if (ContainsKey(SignalIndex))
+                        lock (this)
                         {
-                            this[SignalIndex] = (WebDetails)D;
-                        }
-                        else
-                        {
-                            Add(SignalIndex, (WebDetails)D);
+                            if (ContainsKey(SignalIndex))
+                            {
+                                this[SignalIndex] = (WebDetails)D;
+                            }
+                            else
+                            {
+                                Add(SignalIndex, (WebDetails)D);
+                            }
                         }
 
-                        return this[SignalIndex];
+                        return (WebDetails)D;
                     }
                     catch
                     {
@@ -139,7 +147,7 @@ namespace SignalClasses
                                 try
                                 {
                                     var D = JSON.Instance.ToObject(S);
-                                    this[SignalRank] = (WebDetails)D;
+                                    lock (this) this[SignalRank] = (WebDetails)D;
                                     SignalRank = 0;
                                 }
                                 catch
