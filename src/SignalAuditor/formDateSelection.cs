@@ -342,6 +342,7 @@ namespace SignalAuditor
             selection = iSelection;
             editLastXDays.Text = Config.AsString("TextLastXDays", editLastXDays.Text);
             editLastXTrades.Text = Config.AsString("TextLastXTrades", editLastXTrades.Text);
+            editXMonths.Text = Config.AsString("TextXMonths", editXMonths.Text);
             // Dates are stored as OLE Automation doubles, which is why FromOADate and ToOADate are
             // paired here and in FormClosing.
             dtFrom.Value = DateTime.FromOADate(Config.AsDouble("DTFrom", dtFrom.Value.ToOADate()));
@@ -564,6 +565,7 @@ namespace SignalAuditor
         {
             Config["TextLastXDays"] = editLastXDays.Text;
             Config["TextLastXTrades"] = editLastXTrades.Text;
+            Config["TextXMonths"] = editXMonths.Text;
             Config["DTFrom"] = dtFrom.Value.ToOADate();
             Config["DTBetween1"] = dtBetween1.Value.ToOADate();
             Config["DTBetween2"] = dtBetween2.Value.ToOADate();
