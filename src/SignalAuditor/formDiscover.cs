@@ -187,11 +187,13 @@ namespace SignalAuditor
             });
             TH.IsBackground = true;
             TH.Start();
-            // The scan below stops once the progress window is closed, so it waits until the
-            // window is shown.
-            while (!Waiting.Visible) System.Threading.Thread.Sleep(10);
+            // The scan below stops once the progress window is closed and updates it through its
+            // thread, so it waits until the window is shown and has its handle.
+            while (!Waiting.Visible || !Waiting.IsHandleCreated) System.Threading.Thread.Sleep(10);
 
             List<Telerik.WinControls.UI.GridViewDataRowInfo> LIST = new List<Telerik.WinControls.UI.GridViewDataRowInfo>();
+            // The chart bitmaps of the earlier rows are released before the rows are dropped.
+            foreach (Telerik.WinControls.UI.GridViewRowInfo R in grid2.Rows) (R.Cells["Growth"].Value as Bitmap)?.Dispose();
             grid2.Rows.Clear();
             // The row added here is hidden, and the built rows are added later in one batch.
             grid2.Rows.AddNew().IsVisible = false;
@@ -204,7 +206,8 @@ namespace SignalAuditor
                 // Closing the progress window stops the scan, and only the rows parsed so far are
                 // shown.
                 if (!Waiting.Visible) break;
-                Waiting.Progress(c, System.IO.Path.GetFileName(FN)); c++;
+                // The window is updated on its own thread.
+                Waiting.BeginInvoke(new Action<int, string>(Waiting.Progress), c, System.IO.Path.GetFileName(FN)); c++;
                 if (System.IO.File.Exists(FN))
                 {
                     // Files without a signal index of at least 1 are skipped.
@@ -279,8 +282,9 @@ namespace SignalAuditor
                     }
                 }
             }
-            // The progress window is closed on its own thread first, or it would outlive the thread.
-            Waiting.Invoke((MethodInvoker)Waiting.Close);
+            // The progress window, unless the user closed it, is closed on its own thread first, or
+            // it would outlive the thread.
+            if (Waiting.IsHandleCreated) Waiting.Invoke((MethodInvoker)Waiting.Close);
             if (TH.IsAlive) TH.Abort();
             // Hiding the grid while the batch is added avoids redrawing it for every row.
             grid2.Visible = false;

@@ -66,6 +66,30 @@ namespace SignalAuditor.Tests
         }
 
         [Fact]
+        public void Closing_the_progress_window_stops_the_scan_and_shows_the_rows_so_far()
+        {
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
+            List<string> files = Enumerable.Range(1, 2000).Select(i => Path.Combine(dir, i + ".history.csv")).ToList();
+            files.ForEach(f => File.Copy(Data("111111.history.csv"), f));
+            // The user closes the progress window, on its own thread, once it shows some progress.
+            new System.Threading.Thread(() =>
+            {
+                Form waiting = null;
+                // The list of open windows may change while it is read.
+                while (waiting == null)
+                    try { waiting = Application.OpenForms.OfType<formWaiting>().FirstOrDefault(); } catch (InvalidOperationException) { }
+                while (Field<RadProgressBar>(waiting, "radProgressBar1").Value1 < 5) System.Threading.Thread.Sleep(1);
+                waiting.Invoke((MethodInvoker)waiting.Close);
+            }) { IsBackground = true }.Start();
+            formDiscover form = new formDiscover(files, Config, new WebDetailsPool(Redis, TimeSpan.FromDays(1)), new Dictionary<int, string>());
+            form.Show();
+            Assert.True(Pump(() => Grid(form).Rows.Count > 1));
+            Assert.InRange(Grid(form).Rows.Count(r => r.IsVisible), 1, 1999);
+            form.Close();
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
         public void Options_and_columns_come_back_on_the_next_start()
         {
             formDiscover form = Open();
