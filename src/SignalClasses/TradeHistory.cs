@@ -253,7 +253,7 @@ namespace SignalClasses
         {
             get
             {
-                var Mitel = new Dictionary <int, int>();
+                var TradesByMonth = new Dictionary <int, int>();
                 var cnt = 0;
                 foreach (var t in this)
                 {
@@ -261,24 +261,24 @@ namespace SignalClasses
                     {
                         var dt = t.DateEntry.Value;
                         var mon = dt.Year * 12 + dt.Month;
-                        if (!Mitel.ContainsKey(mon))
+                        if (!TradesByMonth.ContainsKey(mon))
                         {
-                            Mitel.Add(mon, 1);
+                            TradesByMonth.Add(mon, 1);
                         }
                         else
                         {
-                            Mitel[mon]++;
+                            TradesByMonth[mon]++;
                         }
 
                         cnt++;
                     }
                 }
 
-                if (Mitel.Count == 0)
+                if (TradesByMonth.Count == 0)
                 {
                     return 0;
                 }
-                return (double)cnt/Mitel.Count;
+                return (double)cnt/TradesByMonth.Count;
             }
         }
 
@@ -581,8 +581,7 @@ namespace SignalClasses
                 if (t.TradeType == TradeInfoType.Trade)
                 {
                     // compute the duration in hours
-                    var tt = t.Diff;
-                    double f = (double)tt.TotalMinutes / 60;
+                    double f = t.Diff.TotalMinutes / 60;
                     if (TheType == TradeHistoryAxisType.Trades)
                     {
                         SER.Points.Add(new[] { f });
