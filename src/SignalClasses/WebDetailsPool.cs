@@ -77,20 +77,20 @@ namespace SignalClasses
                     var S = Encoding.Unicode.GetString(Data);
                     try
                     {
-                        var D = JSON.Instance.ToObject(S);
+                        var D = (WebDetails)JSON.Instance.ToObject(S);
                         lock (this)
                         {
                             if (ContainsKey(SignalIndex))
                             {
-                                this[SignalIndex] = (WebDetails)D;
+                                this[SignalIndex] = D;
                             }
                             else
                             {
-                                Add(SignalIndex, (WebDetails)D);
+                                Add(SignalIndex, D);
                             }
                         }
 
-                        return (WebDetails)D;
+                        return D;
                     }
                     catch
                     {
@@ -106,7 +106,7 @@ namespace SignalClasses
 
         public void LoadAsync(int SignalIndex)
         {
-            var X = new Thread(
+            var Worker = new Thread(
                 () =>
                 {
                     var res = Load(SignalIndex);
@@ -116,13 +116,13 @@ namespace SignalClasses
                     }
                 });
 
-            X.IsBackground = true;
-            X.Start();
+            Worker.IsBackground = true;
+            Worker.Start();
         }
 
         public void LoadAll()
         {
-            var SignalRank = 0;
+            var SignalIndex = 0;
             var curval = 0;
             try
             {
@@ -138,17 +138,17 @@ namespace SignalClasses
 
                         if (Int32.TryParse(S, out curval))
                         {
-                            SignalRank = curval;
+                            SignalIndex = curval;
                         }
                         else
                         {
-                            if (SignalRank > 0)
+                            if (SignalIndex > 0)
                             {
                                 try
                                 {
-                                    var D = JSON.Instance.ToObject(S);
-                                    lock (this) this[SignalRank] = (WebDetails)D;
-                                    SignalRank = 0;
+                                    var D = (WebDetails)JSON.Instance.ToObject(S);
+                                    lock (this) this[SignalIndex] = D;
+                                    SignalIndex = 0;
                                 }
                                 catch
                                 {
@@ -167,7 +167,7 @@ namespace SignalClasses
 
         public void LoadAllAsync()
         {
-            var X = new Thread(
+            var Worker = new Thread(
                 () =>
                 {
                     LoadAll();
@@ -177,8 +177,8 @@ namespace SignalClasses
                     }
                 });
 
-            X.IsBackground = true;
-            X.Start();
+            Worker.IsBackground = true;
+            Worker.Start();
         }
 
         public bool Ping
