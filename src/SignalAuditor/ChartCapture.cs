@@ -55,7 +55,7 @@ namespace SignalAuditor
             System.Windows.Forms.DataVisualization.Charting.Series first = new System.Windows.Forms.DataVisualization.Charting.Series();
             // The growth series is plotted against trade index rather than time, so points are
             // evenly spaced.
-            H.GrowthSeries(first, TradeHistoryAxisType.index, null);
+            H.GrowthSeries(first, TradeHistoryAxisType.Trades, null);
             System.Windows.Forms.DataVisualization.Charting.Series second = new System.Windows.Forms.DataVisualization.Charting.Series();
 
             second.Color = System.Drawing.Color.LightGray;

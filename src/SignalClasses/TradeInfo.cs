@@ -94,9 +94,7 @@ namespace SignalClasses
     public enum TradeHistoryAxisType
     {
         Trades,
-        Date,
-        // Plots by trade index, as Trades does.
-        index = Trades
+        Date
     }
 
     public enum TradeRangeType
