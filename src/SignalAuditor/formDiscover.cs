@@ -37,7 +37,7 @@ namespace SignalAuditor
             AddColumn("Name");
             // The Growth image column is 205 wide to fit the 200x50 chart bitmaps built on reload.
             grid2.Columns.Add(new Telerik.WinControls.UI.GridViewImageColumn("Growth"));
-            Telerik.WinControls.UI.GridViewDataColumn NewIC = grid2.Columns["Growth"]; NewIC.Width = 205;
+            grid2.Columns["Growth"].Width = 205;
             AddColumn("Symbols", true);
             AddColumn("Trades", true);
             AddColumn("MaxDD Web", true);
@@ -120,8 +120,7 @@ namespace SignalAuditor
         {
             try
             {
-                IntPtr res = msg.WParam;
-                int number = (int)res;
+                int number = (int)msg.WParam;
             }
             catch (Exception ex)
             {
