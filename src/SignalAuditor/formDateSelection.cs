@@ -141,7 +141,7 @@ namespace SignalAuditor
             this.editLastXTrades.TabIndex = 4;
             this.editLastXTrades.Text = "100";
             this.editLastXTrades.ThemeName = "VisualStudio2012Light";
-            this.editLastXTrades.Leave += new System.EventHandler(this.editLastXTrades_TextChanged);
+            this.editLastXTrades.Leave += new System.EventHandler(this.editCount_Leave);
             // 
             // radLabel1
             // 
@@ -167,7 +167,7 @@ namespace SignalAuditor
             this.editLastXDays.TabIndex = 7;
             this.editLastXDays.Text = "100";
             this.editLastXDays.ThemeName = "VisualStudio2012Light";
-            this.editLastXDays.Leave += new System.EventHandler(this.editLastXTrades_TextChanged);
+            this.editLastXDays.Leave += new System.EventHandler(this.editCount_Leave);
             // 
             // radioLastXDays
             // 
@@ -261,7 +261,7 @@ namespace SignalAuditor
             this.editXMonths.TabIndex = 10;
             this.editXMonths.Text = "3";
             this.editXMonths.ThemeName = "VisualStudio2012Light";
-            this.editXMonths.Leave += new System.EventHandler(this.editLastXTrades_TextChanged);
+            this.editXMonths.Leave += new System.EventHandler(this.editCount_Leave);
             // 
             // radioLastXMonths
             // 
@@ -355,18 +355,14 @@ namespace SignalAuditor
         {
             try
             {
-                IntPtr mWParam = msg.WParam;
-                // For the key messages handled here, WParam holds the virtual key code, and 27 is
-                // Escape.
-                int mI = mWParam.ToInt32();
-
-                switch (mI)
+                // For the key messages handled here, WParam holds the virtual key code.
+                switch (msg.WParam.ToInt32())
                 {
                     
-                    case 27:// esc 27
+                    case (int)Keys.Escape:
                         // Escape behaves exactly like Abort: the result is Cancel and the form
                         // closes, which still runs FormClosing.
-                        btnCancel_Click(this, e: EventArgs.Empty);
+                        btnCancel_Click(this, EventArgs.Empty);
                         break;
                     default:
                         return base.ProcessCmdKey(ref msg, keyData);
@@ -391,7 +387,7 @@ namespace SignalAuditor
         /// This Leave handler is shared by the trades, days and months boxes. Any text that is not
         /// an integer, or is below 1, is replaced with "100", even in the months box.
         /// </summary>
-        private void editLastXTrades_TextChanged(object sender, EventArgs e)
+        private void editCount_Leave(object sender, EventArgs e)
         {
             if (sender is RadTextBox)
             {

@@ -240,7 +240,7 @@ namespace SignalAuditor.Tests
             RadTextBox box = Field<RadTextBox>(form, "editLastXTrades");
             box.Text = "0";
             shown = AnswerMessageBox();
-            Call(form, "editLastXTrades_TextChanged", box, EventArgs.Empty);
+            Call(form, "editCount_Leave", box, EventArgs.Empty);
             Assert.Equal("Please check your input", shown());
             Assert.Equal("100", box.Text);
             form.Close();
